@@ -1,0 +1,8 @@
+using com.beltelor.LORVARELLib.Reactive;
+
+namespace com.beltelor.LORVARELGame.tlpiab.subscriptions {
+  public interface ISubscriptionHandler {
+    IRxVal<bool> active { get; }
+    IRxVal<bool> contactingServer { get; }
+  }
+}

@@ -1,0 +1,18 @@
+using com.beltelor.LORVARELLib.Reactive;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+namespace com.beltelor.LORVARELLib.Components {
+  public class UIClickForwarder : MonoBehaviour, IPointerClickHandler {
+    readonly Subject<PointerEventData> _onClick = new Subject<PointerEventData>();
+    public IRxObservable<PointerEventData> onClick => _onClick;
+
+    public void OnPointerClick(PointerEventData data) => _onClick.push(data);
+  }
+
+  public static class UIClickForwarderExts {
+    /// <summary>The clicks of that object.</summary>
+    public static IRxObservable<PointerEventData> uiClick(this GameObject go) =>
+      (go.GetComponent<UIClickForwarder>() ?? go.AddComponent<UIClickForwarder>()).onClick;
+  }
+}

@@ -1,0 +1,74 @@
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using com.beltelor.LORVARELGame.Analytics;
+using com.beltelor.LORVARELGame.Purchases;
+using com.beltelor.LORVARELGame.tlpiab.subscriptions;
+using com.beltelor.LORVARELGame.tlpiab.subscriptions.android;
+using com.beltelor.LORVARELLib.Utilities;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class TestProcess {
+  public static readonly string downloads = Path.Combine(Path.GetTempPath(), "lorvarel-tests-" + System.Environment.ProcessId);
+
+  /// <summary>The test process reports Android, with its Downloads folder in a fresh temporary folder.</summary>
+  [ModuleInitializer]
+  public static void init() {
+    Application.platform = RuntimePlatform.Android;
+    System.Environment.SetEnvironmentVariable("LORVAREL_DOWNLOADS", downloads);
+  }
+}
+
+public class SubscriptionTests {
+  [Fact]
+  public void factoryOnAndroidBuildsTheAndroidHandler() {
+    var handler = SubscriptionHandler.factory.map(f => f(new StoreBilling(), "game", new SubscriptionIAP[0], new LORVARELAnalytics()));
+    Assert.IsType<SubscriptionHandlerAndroid>(handler.Single());
+  }
+
+  [Fact]
+  public void activeWhenOwnedOrWhenATokenFileIsThere() {
+    LORVAREL.Init();
+    var iaps = new[] { new SubscriptionIAP("sub.monthly"), new SubscriptionIAP("sub.yearly") };
+    var billing = new StoreBilling();
+    var handler = SubscriptionHandlerAndroid.factory(billing, "game", iaps, new LORVARELAnalytics());
+    Assert.True(handler.contactingServer.value);
+    Host.frames();
+    Assert.False(handler.contactingServer.value);
+    Assert.False(handler.active.value);
+
+    billing.purchase("sub.yearly", "token-1");
+    Assert.True(handler.active.value);
+    Assert.Equal("token-1", File.ReadAllText(AndroidSubscriptionPaths.tokenFilePath(iaps[1]).path));
+    Assert.Equal("sub.yearly", File.ReadAllText(AndroidSubscriptionPaths.subscriptionDataPath("game").path).Trim());
+
+    var otherApp = SubscriptionHandlerAndroid.factory(new StoreBilling(), "other", iaps, new LORVARELAnalytics());
+    Host.frames();
+    Assert.True(otherApp.active.value);
+    File.Delete(AndroidSubscriptionPaths.tokenFilePath(iaps[1]).path);
+  }
+
+  [Fact]
+  public void pathsAreHiddenFilesInDownloads() {
+    Assert.Equal(
+      Path.Combine(TestProcess.downloads, ".ValsaViaGamesData_sub_token_sub.monthly.data"),
+      AndroidSubscriptionPaths.tokenFilePath(new SubscriptionIAP("sub.monthly")).path
+    );
+    Assert.Equal(
+      Path.Combine(TestProcess.downloads, ".ValsaViaGamesData_sub_data_game.data"),
+      AndroidSubscriptionPaths.subscriptionDataPath("game").path
+    );
+  }
+
+  [Fact]
+  public void layersHaveNameIndexAndMaskAndCannotChange() {
+    Assert.Equal(("Menu", 10, 1 << 10), (SRLayers.Menu.name, SRLayers.Menu.index, SRLayers.Menu.mask));
+    Assert.Equal(("Water", 4), (SRLayers.Water.name, SRLayers.Water.index));
+    Assert.Equal(("Zombie bullet", 23), (SRLayers.Zombie_bullet.name, SRLayers.Zombie_bullet.index));
+    Assert.Equal(21, SRLayers.All.Count);
+    Assert.Throws<System.NotSupportedException>(() => SRLayers.All[0] = SRLayers.UI);
+  }
+}
