@@ -14,7 +14,6 @@ using Xunit;
 public static class TestProcess {
   public static readonly string downloads = Path.Combine(Path.GetTempPath(), "lorvarel-tests-" + System.Environment.ProcessId);
 
-  /// <summary>The test process reports Android, with its Downloads folder in a fresh temporary folder.</summary>
   [ModuleInitializer]
   public static void init() {
     Application.platform = RuntimePlatform.Android;

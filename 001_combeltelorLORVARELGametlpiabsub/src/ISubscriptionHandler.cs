@@ -1,5 +1,3 @@
-using com.beltelor.LORVARELLib.Reactive;
-
 namespace com.beltelor.LORVARELGame.tlpiab.subscriptions {
   public interface ISubscriptionHandler {
     IRxVal<bool> active { get; }

@@ -1,19 +1,20 @@
-// Stand-in for the store's billing service: answers on the next frame that nothing is owned.
+// Stand-in for the store's billing service: answers on the next frame that billing works and
+// that nothing is owned.
 // Only a test's own call to purchase adds a purchase.
-using System.Collections.Immutable;
-using com.beltelor.LORVARELGame.Purchases.IAP;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.LORVARELGame.tlpiab;
 
 namespace com.beltelor.LORVARELGame.Purchases {
-  public class StoreBilling : IAPStateProvider {
+  public class StoreBilling : ITLPIAB {
     readonly IRxRef<Option<ImmutableDictionary<string, string>>> _owned =
       RxRef.a(F.none<ImmutableDictionary<string, string>>());
     public IRxVal<Option<ImmutableDictionary<string, string>>> owned => _owned;
+    public Future<Option<StoreKind>> billingSupported { get; } = new Future<Option<StoreKind>>();
 
     public StoreBilling() {
-      ASync.NextFrame(() => _owned.value = F.some(ImmutableDictionary<string, string>.Empty));
+      ASync.NextFrame(() => {
+        _owned.value = F.some(ImmutableDictionary<string, string>.Empty);
+        billingSupported.complete(F.some(StoreKind.GooglePlay));
+      });
     }
 
     public void purchase(string productId, string token) =>

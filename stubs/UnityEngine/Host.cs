@@ -1,13 +1,10 @@
 // Stand-in for the Unity engine: the frame loop, scene loading and pointer input that Unity runs.
 using System;
 using System.Collections;
-using System.Collections.Generic;
-using System.Linq;
 using System.Reflection;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine {
-  /// <summary>The host's side of the engine: what Unity does for a game that has no public name.</summary>
   public static class Host {
     internal static readonly List<GameObject> roots = new List<GameObject>();
     internal static readonly List<Behaviour> behaviours = new List<Behaviour>();
@@ -22,10 +19,8 @@ namespace UnityEngine {
       m?.Invoke(target, args);
     }
 
-    /// <summary>Registers the scene that LoadSceneAsync(name) builds.</summary>
     public static void registerScene(string name, Action build) => scenes[name] = build;
 
-    /// <summary>Runs n frames: Start, Update, LateUpdate, then one step of each coroutine.</summary>
     public static void frames(int n = 1) {
       for (var i = 0; i < n; i++) {
         foreach (var b in behaviours.Where(b => b.isLive && !b.started).ToArray()) {
@@ -40,7 +35,6 @@ namespace UnityEngine {
       }
     }
 
-    /// <summary>A pointer pressed and released on the object: down, up, then click.</summary>
     public static void click(GameObject go) {
       var data = new PointerEventData();
       foreach (var h in go.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
@@ -61,8 +55,6 @@ namespace UnityEngine.SceneManagement {
   public static class SceneManager {
     static readonly List<GameObject> loaded = new List<GameObject>();
 
-    /// <summary>Progress advances a quarter each frame; once done the scene is built. A single load
-    /// first removes the scenes loaded before it; the host's own scene stays.</summary>
     public static AsyncOperation LoadSceneAsync(string name, LoadSceneMode mode = LoadSceneMode.Single) {
       var op = new AsyncOperation();
       IEnumerator load() {

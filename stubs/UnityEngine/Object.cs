@@ -1,8 +1,6 @@
 // Stand-in for the Unity engine: objects, components and their life cycle, run by Host's frame loop.
 using System;
 using System.Collections;
-using System.Collections.Generic;
-using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine {
@@ -12,7 +10,6 @@ namespace UnityEngine {
 
     public static implicit operator bool(Object o) => o is not null && !o.destroyed;
 
-    /// <summary>Copies the object's tree; serialized fields that pointed into it point into the copy.</summary>
     public static T Instantiate<T>(T original) where T : Object {
       var go = original as GameObject ?? ((Component) (Object) original).gameObject;
       var map = new Dictionary<Object, Object>();
@@ -56,7 +53,6 @@ namespace UnityEngine {
 
     public GameObject(string name, params Type[] types) : this(name, false, types) { }
 
-    /// <summary>A prefab stays out of the scene: no life cycle, not found by Find.</summary>
     public GameObject(string name, bool prefab, params Type[] types) {
       this.name = name;
       this.prefab = prefab;
@@ -124,7 +120,6 @@ namespace UnityEngine {
     public bool enabled { get => _enabled; set { _enabled = value; refresh(); } }
     internal bool isLive => live && !destroyed;
 
-    /// <summary>Awake when first active, then OnEnable or OnDisable when its activity changes.</summary>
     internal void refresh() {
       if (destroyed) return;
       var active = gameObject.activeInHierarchy;

@@ -30,7 +30,6 @@ namespace UnityEngine {
     public int cullingMask = -1;
     public float orthographicSize = 5, aspect = 16 / 9f;
 
-    /// <summary>Orthographic: (0, 0) at the bottom left of the view, (1, 1) at the top right.</summary>
     public Vector3 WorldToViewportPoint(Vector3 p) {
       var d = p - transform.position;
       return new Vector3(d.x / (2 * orthographicSize * aspect) + .5f, d.y / (2 * orthographicSize) + .5f, d.z);
@@ -60,8 +59,8 @@ namespace UnityEngine {
   public enum RuntimePlatform { LinuxPlayer, Android, IPhonePlayer }
 
   public static class Application {
-    /// <summary>Set by the host, as Unity reports the device it runs on.</summary>
     public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
+    public static string identifier = "com.beltelor.LORVARELGame";
     public static void OpenURL(string url) => Debug.Log("OpenURL " + url);
   }
 

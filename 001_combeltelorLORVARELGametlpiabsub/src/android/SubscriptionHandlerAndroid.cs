@@ -1,16 +1,7 @@
-using System.Collections.Generic;
 using System.IO;
-using System.Linq;
-using com.beltelor.LORVARELGame.Analytics;
-using com.beltelor.LORVARELGame.Purchases;
 using com.beltelor.LORVARELGame.Purchases.IAP;
-using com.beltelor.LORVARELLib.Reactive;
 
 namespace com.beltelor.LORVARELGame.tlpiab.subscriptions.android {
-  /// <summary>
-  /// Active when the store reports one of the subscriptions owned, or when a token file of one of
-  /// them, written by this or another of the maker's apps, is in the Downloads folder.
-  /// </summary>
   public class SubscriptionHandlerAndroid : ISubscriptionHandler {
     public IRxVal<bool> active { get; }
     public IRxVal<bool> contactingServer { get; }

@@ -1,7 +1,4 @@
-using com.beltelor.LORVARELLib.Logger;
-
 namespace com.beltelor.LORVARELGame.Analytics {
-  /// <summary>No analytics service is joined: each event goes to the log.</summary>
   public class LORVARELAnalytics {
     public void report(AnalyticsEvent evt) => Log.info("Analytics: " + evt);
   }

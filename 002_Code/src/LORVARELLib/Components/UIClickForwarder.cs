@@ -1,5 +1,3 @@
-using com.beltelor.LORVARELLib.Reactive;
-using UnityEngine;
 using UnityEngine.EventSystems;
 
 namespace com.beltelor.LORVARELLib.Components {
@@ -11,7 +9,6 @@ namespace com.beltelor.LORVARELLib.Components {
   }
 
   public static class UIClickForwarderExts {
-    /// <summary>The clicks of that object.</summary>
     public static IRxObservable<PointerEventData> uiClick(this GameObject go) =>
       (go.GetComponent<UIClickForwarder>() ?? go.AddComponent<UIClickForwarder>()).onClick;
   }

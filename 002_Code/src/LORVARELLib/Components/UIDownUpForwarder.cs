@@ -1,5 +1,3 @@
-using com.beltelor.LORVARELLib.Reactive;
-using UnityEngine;
 using UnityEngine.EventSystems;
 
 namespace com.beltelor.LORVARELLib.Components {

@@ -1,7 +1,4 @@
 using System;
-using System.Collections.Generic;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
 
 namespace com.beltelor.LORVARELLib.Concurrent {
   public class Future<A> {
@@ -14,17 +11,13 @@ namespace com.beltelor.LORVARELLib.Concurrent {
     }
 
     public void onComplete(Action<A> act) {
-      ISubscription subscription = null;
       var done = false;
-      subscription = rx.subscribe(opt => {
-        foreach (var a in opt) {
-          if (done) return;
+      rx.subscribe(opt => {
+        foreach (var a in opt) if (!done) {
           done = true;
-          subscription?.unsubscribe();
           act(a);
         }
       });
-      if (done) subscription.unsubscribe();
     }
 
     public IRxVal<Option<A>> toRxVal() => rx;
@@ -41,7 +34,6 @@ namespace com.beltelor.LORVARELLib.Concurrent {
     public void complete(A a) => future.complete(a);
   }
 
-  /// <summary>Work run on coming frames by the runner that LORVAREL.Init creates.</summary>
   public static class ASync {
     internal static readonly List<Fn<bool>> everyFrame = new List<Fn<bool>>();
 
@@ -50,7 +42,6 @@ namespace com.beltelor.LORVARELLib.Concurrent {
       return false;
     });
 
-    /// <summary>Calls fn each frame while it returns true.</summary>
     public static void EveryFrame(Fn<bool> fn) => everyFrame.Add(fn);
 
     internal static void runFrame() {

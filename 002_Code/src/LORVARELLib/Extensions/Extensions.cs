@@ -1,6 +1,3 @@
-using com.beltelor.LORVARELLib.Functional;
-using UnityEngine;
-
 namespace com.beltelor.LORVARELLib.Extensions {
   public static class Extensions {
     public static Option<A> some<A>(this A a) => F.some(a);

@@ -1,8 +1,5 @@
 using System;
-using System.Collections.Generic;
-using System.Collections.Immutable;
 using com.beltelor.LORVARELLib.Collection;
-using com.beltelor.LORVARELLib.Logger;
 
 namespace com.beltelor.LORVARELLib.Functional {
   public delegate R Fn<out R>();
@@ -27,7 +24,6 @@ namespace com.beltelor.LORVARELLib.Functional {
       }
     }
 
-    /// <summary>Runs act once the value is computed, now if it already is.</summary>
     public void onComplete(Action<A> act) {
       if (computed.isSome) act(get); else listeners.Add(act);
     }

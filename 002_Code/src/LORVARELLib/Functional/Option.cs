@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Collections.Generic;
 
 namespace com.beltelor.LORVARELLib.Functional {
   public readonly struct Option<A> : IEnumerable<A> {
@@ -21,7 +20,6 @@ namespace com.beltelor.LORVARELLib.Functional {
     public Option<B> flatMap<B>(Fn<A, Option<B>> fn) => isSome ? fn(value) : Option<B>.None;
     public B fold<B>(B ifNone, Fn<A, B> ifSome) => isSome ? ifSome(value) : ifNone;
 
-    /// <summary>Both Some: fn of both; one Some: that one.</summary>
     public Option<A> join(Option<A> other, Fn<A, A, A> fn) =>
       isSome ? (other.isSome ? new Option<A>(fn(value, other.value)) : this) : other;
 
@@ -58,18 +56,5 @@ namespace com.beltelor.LORVARELLib.Functional {
     }
   }
 
-  public class Tpl<A, B> {
-    public readonly A _1;
-    public readonly B _2;
-
-    public Tpl(A _1, B _2) {
-      this._1 = _1;
-      this._2 = _2;
-    }
-
-    public void Deconstruct(out A a, out B b) {
-      a = _1;
-      b = _2;
-    }
-  }
+  public record Tpl<A, B>(A _1, B _2);
 }

@@ -1,13 +1,7 @@
 using System;
-using System.Collections.Generic;
-using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELLib.Reactive;
 
 namespace com.beltelor.LORVARELLib.Collection {
-  public class NonEmpty<C> {
-    public readonly C a;
-    public NonEmpty(C a) { this.a = a; }
-  }
+  public record NonEmpty<C>(C a);
 }
 
 namespace com.beltelor.LORVARELLib.dispose {
@@ -24,12 +18,9 @@ namespace com.beltelor.LORVARELLib.dispose {
 namespace com.beltelor.LORVARELLib.Dispose { }
 
 namespace com.beltelor.LORVARELLib.Filesystem {
-  public readonly struct PathStr {
-    public readonly string path;
-    PathStr(string path) { this.path = path; }
+  public readonly record struct PathStr(string path) {
     public static PathStr a(string path) => new PathStr(path);
     public static PathStr operator /(PathStr p, string name) => new PathStr(System.IO.Path.Combine(p.path, name));
-    public override string ToString() => path;
   }
 }
 

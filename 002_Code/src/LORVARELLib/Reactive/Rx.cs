@@ -1,8 +1,5 @@
 using System;
-using System.Collections.Generic;
 using com.beltelor.LORVARELLib.dispose;
-using com.beltelor.LORVARELLib.Functional;
-using UnityEngine;
 
 namespace com.beltelor.LORVARELLib.Reactive {
   public interface ISubscription {
@@ -13,7 +10,6 @@ namespace com.beltelor.LORVARELLib.Reactive {
     ISubscription subscribe(Action<A> onEvent);
   }
 
-  /// <summary>A subscriber gets the current value at once, then each change.</summary>
   public interface IRxVal<out A> : IRxObservable<A> {
     A value { get; }
   }
@@ -68,7 +64,6 @@ namespace com.beltelor.LORVARELLib.Reactive {
   public static class RxVal {
     public static IRxVal<A> cached<A>(A value) => new RxRefImpl<A>(value);
 
-    /// <summary>A value that follows what setup sets, from the moment setup subscribes.</summary>
     static IRxVal<B> derived<B>(Action<Action<B>> setup) {
       RxRefImpl<B> rx = null;
       setup(b => {
@@ -83,18 +78,10 @@ namespace com.beltelor.LORVARELLib.Reactive {
       return subscription;
     }
 
-    /// <summary>Ends when the object is destroyed.</summary>
-    public static ISubscription subscribe<A>(this IRxObservable<A> o, GameObject go, Action<A> onEvent) {
-      ISubscription subscription = null;
-      var ended = false;
-      subscription = o.subscribe(a => {
+    public static ISubscription subscribe<A>(this IRxObservable<A> o, GameObject go, Action<A> onEvent) =>
+      o.subscribe(a => {
         if (go) onEvent(a);
-        else if (subscription == null) ended = true;
-        else subscription.unsubscribe();
       });
-      if (ended) subscription.unsubscribe();
-      return subscription;
-    }
 
     public static IRxVal<B> map<A, B>(this IRxVal<A> rx, Fn<A, B> fn) =>
       derived<B>(set => rx.subscribe(a => set(fn(a))));

@@ -1,6 +1,3 @@
-using com.beltelor.LORVARELLib.Concurrent;
-using UnityEngine;
-
 namespace com.beltelor.LORVARELLib.Utilities {
   public class ASyncRunner : MonoBehaviour {
     public void Update() => ASync.runFrame();

@@ -1,13 +1,10 @@
 using System;
 using System.Diagnostics;
-using com.beltelor.LORVARELLib.Logger;
-using UnityEngine;
 
 namespace com.beltelor.LORVARELLib.Utilities {
   public static class LORVAREL {
     static GameObject runner;
 
-    /// <summary>Starts the behaviour that runs ASync's work each frame.</summary>
     public static void Init() {
       if (!runner) runner = new GameObject("LORVAREL", typeof(ASyncRunner));
     }

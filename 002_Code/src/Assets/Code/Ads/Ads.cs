@@ -1,0 +1,10 @@
+namespace Assets.Code.Ads {
+  public class OfferwallOpts {
+    public bool gameHandled = true, sdk = true;
+    public bool shouldShowOfferwall(Offerwall offerwall) => offerwall.fns.isLeft ? gameHandled : sdk;
+  }
+}
+
+namespace Assets.Code.Ads.GreedyGame {
+  public class GGPromotion { }
+}

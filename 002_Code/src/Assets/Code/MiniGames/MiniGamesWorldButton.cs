@@ -1,0 +1,5 @@
+namespace Assets.Code.MiniGames {
+  public class MiniGamesWorldButton : MonoBehaviour {
+    public UIClickForwarder clickForwarder;
+  }
+}

@@ -1,0 +1,5 @@
+namespace Assets.Code.Screens.Bindings {
+  public class BackgroundBinding : MonoBehaviour {
+    public CodeEvent[] onPlayScreen = CodeEvent.empty, outOfPlayScreen = CodeEvent.empty;
+  }
+}

@@ -1,0 +1,5 @@
+namespace Assets.Code.Screens.PlayUI {
+  public class PlayUI {
+    public enum PauseState { PLAYING, PAUSED }
+  }
+}

@@ -1,0 +1,22 @@
+namespace com.beltelor.LORVARELGame {
+  public static class LORVARELSettings {
+    public static Option<string> currentScreen;
+  }
+
+  public class XPromoConfig { }
+}
+
+namespace com.beltelor.LORVARELGame.Configuration {
+  public class LORVARELConfig { }
+}
+
+namespace com.beltelor.LORVARELGame.Components.MouseCursor {
+  using LORVARELLib.Reactive;
+  using UnityEngine;
+
+  public class ControllerMouseCursor {
+    public class Init {
+      public readonly IRxVal<Vector2> cursorPosition = RxVal.cached(default(Vector2));
+    }
+  }
+}

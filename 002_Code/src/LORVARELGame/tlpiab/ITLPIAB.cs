@@ -1,0 +1,7 @@
+using com.beltelor.LORVARELGame.Purchases.IAP;
+
+namespace com.beltelor.LORVARELGame.tlpiab {
+  public interface ITLPIAB : IAPStateProvider {
+    Future<Option<StoreKind>> billingSupported { get; }
+  }
+}

@@ -1,0 +1,141 @@
+// The host's part: builds the main scene and registers the level scenes, as Unity loads them.
+using System.Collections.Immutable;
+using System.Linq;
+using Assets.Code.Audio.Jukebox;
+using Assets.Code.Cars;
+using Assets.Code.GameType;
+using Assets.Code.Init;
+using Assets.Code.Models;
+using Assets.Code.Screens;
+using Assets.Code.Screens.Bindings;
+using Assets.Code.Screens.MoreGames;
+using Assets.Code.Screens.PlayUI;
+using Assets.Code.UI;
+using Assets.modules.code_events.Events;
+using Assets.modules.module_sounds;
+using com.beltelor.LORVARELLib.Collection;
+using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.LORVARELLib.GyroInput;
+using com.beltelor.LORVARELLib.Reactive;
+using modules.jukebox.types;
+using UnityEngine;
+using UnityEngine.Audio;
+
+public static class Scene {
+  public static GameMainController main;
+
+  static GameObject go(string name, Transform parent, bool prefab = false, params System.Type[] types) {
+    var o = new GameObject(name, prefab, types.Append(typeof(RectTransform)).ToArray());
+    if (parent) o.transform.SetParent(parent, false);
+    return o;
+  }
+
+  static T prefab<T>(string name, params string[] children) where T : Component {
+    var root = go(name, null, true, typeof(T));
+    foreach (var path in children) {
+      var names = path.Split('/');
+      go(names.Last(), names.Length > 1 ? root.transform.Find(names[0]) : root.transform);
+    }
+    return root.GetComponent<T>();
+  }
+  static GameObject prefab(string name, params string[] children) => prefab<Transform>(name, children).gameObject;
+
+  static CarsSkinModel car(string id) {
+    var binding = prefab<CarBinding>(id);
+    binding.uniqueIdentifier = id;
+    binding.sprites = new CarSprites { carSelectSound = F.some(new SoundInfo { clip = new AudioClip { name = id + " horn" } }) };
+    return new CarsSkinModel { prefab = binding };
+  }
+
+  static void level(string name) => Host.registerScene(name, () => {
+    var level = go("level", null, false, typeof(Level));
+    go("car", level.transform, false, typeof(Collider2D));
+  });
+
+  public static void build() {
+    var mainCamera = go("main camera", null, false, typeof(Camera)).GetComponent<Camera>();
+    var backgroundRoot = go("background root", null);
+    var background = go("background", backgroundRoot.transform, false, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+    go("cloud-background", backgroundRoot.transform, false, typeof(GyroOffset));
+    go("jukebox", null, false, typeof(Jukebox)).GetComponent<Jukebox>().mixer = new JukeboxMixer { bg = new AudioMixerGroup { name = "bg" } };
+    var canvas = go("canvas", null, false, typeof(ScreensBinding));
+    ((RectTransform) canvas.transform).sizeDelta = new Vector2(1920, 1080);
+    var screens = canvas.GetComponent<ScreensBinding>();
+    screens.start = prefab<StartScreen>("start screen", "start", "settings", "xPromo", "moreGames", "miniGamesSmall", "miniGamesLarge");
+    screens.settings = prefab<SettingsScreen>("settings screen", "close", "noAds", "about");
+    screens.parentalGate = prefab<ParentalGateScreen>("parental gate");
+    screens.play = prefab<PlayScreen>("play screen");
+    screens.about = prefab("about screen");
+    screens.weaponUnlock = prefab("weapon unlock screen");
+    screens.worldSelect = prefab("world select", "button");
+    screens.worldUnlock = prefab("world unlock", "unlock");
+    screens.carSelect = prefab("car select", "button");
+    screens.levelSelect = prefab("level select", "button");
+    screens.levelFinished = prefab("level finished", "button", "next", "restart", "home", "cars", "settings");
+    screens.blackBackground = go("black background", canvas.transform, false, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+    screens.whiteBackground = go("white background", canvas.transform, false, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+    screens.subscriptionPrefab = prefab<com.beltelor.LORVARELGame.tlpiab.SubscriptionBinding>("subscription");
+
+    var cars = ImmutableList.Create(car("jeep"), car("truck"));
+    var desertBackground = prefab<BackgroundBinding>("desert background");
+    desertBackground.onPlayScreen = new CodeEvent[] { new GyroOffsetCodeEvent { play = true } };
+    desertBackground.outOfPlayScreen = new CodeEvent[] { new GyroOffsetCodeEvent { play = false } };
+    var forest = new WorldModel("Forest", new WorldBinding {
+      backgroundEither = RxVal.cached(new Either<Sprite, GameObject>(new Sprite { name = "forest" })),
+      backgroundMusic = RxVal.cached(F.some(new AudioClip { name = "forest music" })),
+      terrain = new Material { name = "grass" }, levelScenes = new[] { "forest1", "forest2" },
+      menuCameraPosition = new Vector3(0, 1, -10)
+    }, new NonEmpty<ImmutableList<CarsSkinModel>>(cars));
+    var blocks = new[] { new WorldModel.LevelBlock { scenePath = "Assets/Scenes/rocks.unity" }, new WorldModel.LevelBlock { scenePath = "Assets/Scenes/dunes.unity" } };
+    var desert = new WorldModel("Desert", new WorldBinding {
+      backgroundEither = RxVal.cached(new Either<Sprite, GameObject>(desertBackground.gameObject)),
+      backgroundColors = RxVal.cached(F.some(new BackgroundColors())), terrain = new Material { name = "sand" },
+      gravity = -5, blockLevels = Enumerable.Range(1, 3).Select(n => new WorldModel.BlockLevelData {
+        levelData = blocks, worldDataScenePath = "Assets/Scenes/desert.unity"
+      }).ToArray()
+    }, new NonEmpty<ImmutableList<CarsSkinModel>>(cars.Reverse()));
+    foreach (var name in new[] { "forest1", "forest2", "desert" }) level(name);
+    foreach (var name in new[] { "rocks", "dunes" }) Host.registerScene(name, () => go(name, null));
+    var war = new WarModel(ImmutableArray.Create(forest, desert));
+
+    var moreGames = prefab<TryMoreGamesLORVARELModule>("more games", "moreGames", "moreGames/topBar", "finishedAllLevels", "finishedAllLevels/continue");
+    foreach (var t in new[] { "moreGames", "finishedAllLevels" }) moreGames.transform.Find(t).gameObject.SetActive(false);
+
+    main = go("main", null, false, typeof(GameMainController)).GetComponent<GameMainController>();
+    main.gameData = new DataForGameType {
+      war = war, selectedWorld = RxRef.a(forest), backgroundAudio = new AudioClip { name = "menu music" },
+      tryMoreGamesLORVARELModule = moreGames, gamePrefabs = new GamePrefabs {
+        backButton = (RectTransform) prefab("back").transform, pausePrefab = prefab("pause"), revivePopupPrefab = prefab("revive")
+      }
+    };
+    main.background = background;
+    main.menuTerrain = go("terrain", null, false, typeof(Ferr2DT_PathTerrain)).GetComponent<Ferr2DT_PathTerrain>();
+    main.backgroundAudio = go("music", null, false, typeof(AudioSource)).GetComponent<AudioSource>();
+    main.screens = screens;
+    main.loading = go("loading", canvas.transform, false, typeof(LoadingScreen)).GetComponent<LoadingScreen>();
+    main.mainCamera = mainCamera;
+    main.uiCamera = go("ui camera", null, false, typeof(Camera)).GetComponent<Camera>();
+    main.additionalButtonsPanel = (RectTransform) go("buttons", canvas.transform).transform;
+    main.rateUs = go("rate us", canvas.transform, false, typeof(RateUs)).GetComponent<RateUs>();
+    main.offerwall = go("offerwall", canvas.transform, false, typeof(Assets.Code.Ads.OfferwallButton)).GetComponent<Assets.Code.Ads.OfferwallButton>();
+    main.allCars = new AllCars { models = cars.ToImmutableArray() };
+  }
+
+  public static void settle() {
+    Host.frames(3);
+    while (main.loading.isActive.value) Host.frames();
+    Host.frames(3);
+  }
+
+  public static bool input(string line) {
+    if (line == "finish") {
+      var level = GameObject.Find("level");
+      if (!level) return false;
+      level.SendMessage("OnTriggerEnter2D", level.transform.Find("car").gameObject.GetComponent<Collider2D>());
+      return true;
+    }
+    var target = GameObject.Find(line);
+    if (target) Host.click(target);
+    return target;
+  }
+}

@@ -1,0 +1,33 @@
+// Stand-in for the ad network: a banner is an object named "banner"; interstitials and rewarded
+// ads are logged, and a rewarded ad counts as watched.
+using System;
+
+namespace com.beltelor.LORVARELGame.AdNetworks {
+  public class AdNetwork : IAds {
+    readonly IRxRef<bool> _bannerShowing = RxRef.a(false);
+    GameObject banner;
+
+    public static IAds create() => new AdNetwork();
+
+    public bool suicided => false;
+    public IRxVal<bool> bannerShowing => _bannerShowing;
+    public void showInterstitial(string screenName) => Log.info("Ad: interstitial on " + screenName);
+
+    public void hideBanner() {
+      if (banner) UnityEngine.Object.Destroy(banner);
+      _bannerShowing.value = false;
+    }
+
+    public Option<GameObject> showBanner(string screenName) {
+      hideBanner();
+      banner = new GameObject("banner");
+      _bannerShowing.value = true;
+      return F.some(banner);
+    }
+
+    public void showRewarded(Action onWatched) {
+      Log.info("Ad: rewarded");
+      onWatched();
+    }
+  }
+}
