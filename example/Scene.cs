@@ -129,13 +129,13 @@ public static class Scene {
 
   public static bool input(string line) {
     if (line == "finish") {
-      var level = GameObject.Find("level");
-      if (!level) return false;
-      level.SendMessage("OnTriggerEnter2D", level.transform.Find("car").gameObject.GetComponent<Collider2D>());
-      return true;
+      var level = Level.current;
+      if (level) level.gameObject.SendMessage("OnTriggerEnter2D", level.gameObject.GetComponentsInChildren<Collider2D>()[0]);
+      return level;
     }
     var target = GameObject.Find(line);
-    if (target) Host.click(target);
-    return target;
+    if (!target) return false;
+    Host.click(target);
+    return true;
   }
 }

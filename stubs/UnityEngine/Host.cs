@@ -21,6 +21,12 @@ namespace UnityEngine {
 
     public static void registerScene(string name, Action build) => scenes[name] = build;
 
+    public static void unloadAll() {
+      foreach (var go in roots.ToArray()) Object.Destroy(go);
+      behaviours.Clear();
+      coroutines.Clear();
+    }
+
     public static void frames(int n = 1) {
       for (var i = 0; i < n; i++) {
         foreach (var b in behaviours.Where(b => b.isLive && !b.started).ToArray()) {

@@ -19,7 +19,6 @@ namespace UnityEngine {
           foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly)
               f.SetValue(c, relinked(f.GetValue(o), map));
-      copy.name = go.name + "(Clone)";
       copy.refresh();
       return (T) map[original];
     }
