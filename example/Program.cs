@@ -2,7 +2,7 @@ using System;
 using com.beltelor.LORVARELGame;
 using UnityEngine;
 
-// Reads a line at a time: the name of an object to click, or "finish"; then prints the screen.
+// Reads a line at a time: the name of an object to click or a host word; then prints the screen.
 if (Array.IndexOf(args, "--android") >= 0) Application.platform = RuntimePlatform.Android;
 Scene.build();
 Scene.settle();
@@ -11,5 +11,5 @@ string line;
 while ((line = Console.ReadLine()) != null) {
   if (!Scene.input(line.Trim())) Console.WriteLine("nothing to click: " + line);
   Scene.settle();
-  Console.WriteLine($"{line} -> screen: {LORVARELSettings.currentScreen.getOrElse("none")}");
+  Console.WriteLine($"{line} -> screen: {LORVARELSettings.currentScreen.getOrElse("none")}, music {(Scene.main.backgroundAudio.isPlaying ? "on" : "off")}");
 }

@@ -1,6 +1,7 @@
 // The host's part: builds the main scene and registers the level scenes, as Unity loads them.
 using System.Collections.Immutable;
 using System.Linq;
+using System.Reflection;
 using Assets.Code.Audio.Jukebox;
 using Assets.Code.Cars;
 using Assets.Code.GameType;
@@ -11,6 +12,8 @@ using Assets.Code.Screens.Bindings;
 using Assets.Code.Screens.MoreGames;
 using Assets.Code.Screens.PlayUI;
 using Assets.Code.UI;
+using com.beltelor.LORVARELGame.Components.Controller;
+using com.beltelor.LORVARELLib.Components;
 using Assets.modules.code_events.Events;
 using Assets.modules.module_sounds;
 using com.beltelor.LORVARELLib.Collection;
@@ -47,9 +50,18 @@ public static class Scene {
     return new CarsSkinModel { prefab = binding };
   }
 
+  /// <summary>Sets a serialized field, as Unity does when it loads a scene.</summary>
+  public static void serialize(object o, string field, object value) =>
+    o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(o, value);
+
+  /// <summary>A level with its finish and a button that turns the music off.</summary>
   static void level(string name) => Host.registerScene(name, () => {
     var level = go("level", null, false, typeof(Level));
     go("car", level.transform, false, typeof(Collider2D));
+    var button = go("music switch", level.transform).AddComponent<WorldUIButton>();
+    button.transform.position = new Vector3(0, -1.5f, 0);
+    serialize(button, "prefab", prefab<UIDownUpForwarder>("music off"));
+    serialize(button, "onDownCodeEvents", new CodeEvent[] { new JukeboxMusicChangeCodeEvent { on = false } });
   });
 
   public static void build() {
@@ -65,6 +77,9 @@ public static class Scene {
     screens.settings = prefab<SettingsScreen>("settings screen", "close", "noAds", "about");
     screens.parentalGate = prefab<ParentalGateScreen>("parental gate");
     screens.play = prefab<PlayScreen>("play screen");
+    screens.play.playUI = go("play ui", screens.play.transform, false, typeof(StandardPlayUI)).GetComponent<StandardPlayUI>();
+    ((RectTransform) screens.play.playUI.transform).sizeDelta = new Vector2(1920, 1080);
+    screens.play.playUI.goZone = go("goZone", screens.play.playUI.transform);
     screens.about = prefab("about screen");
     screens.weaponUnlock = prefab("weapon unlock screen");
     screens.worldSelect = prefab("world select", "button");
@@ -127,7 +142,12 @@ public static class Scene {
     Host.frames(3);
   }
 
+  /// <summary>The host's words: "finish" (the car reaches the finish), "press y" (the controller's Y), or an object to click.</summary>
   public static bool input(string line) {
+    if (line == "press y") {
+      InputController.playerActions.y.press();
+      return true;
+    }
     if (line == "finish") {
       var level = Level.current;
       if (level) level.gameObject.SendMessage("OnTriggerEnter2D", level.gameObject.GetComponentsInChildren<Collider2D>()[0]);

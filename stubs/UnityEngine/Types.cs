@@ -56,6 +56,8 @@ namespace UnityEngine {
 
   public class Collider2D : Behaviour { }
 
+  public enum KeyCode { None }
+
   public enum RuntimePlatform { LinuxPlayer, Android, IPhonePlayer }
 
   public static class Application {

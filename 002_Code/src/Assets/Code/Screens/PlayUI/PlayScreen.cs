@@ -1,11 +1,25 @@
 namespace Assets.Code.Screens.PlayUI {
   public class PlayScreen : MonoBehaviour {
+    public StandardPlayUI playUI;
+    static readonly IRxRef<Option<Init>> initialized = RxRef.a(F.none<Init>());
     static readonly IRxRef<Option<Init.LevelInit>> _rxInstance = RxRef.a(F.none<Init.LevelInit>());
     public static IRxVal<Option<Init.LevelInit>> rxInstance => _rxInstance;
+
+    /// <summary>Calls back once for the play screen when it is initialized, at once if it already is.</summary>
+    public static void onPlayScreenInitialized(System.Action<Init> act) {
+      var called = false;
+      initialized.subscribe(initOpt => {
+        foreach (var init in initOpt) if (!called) {
+          called = true;
+          act(init);
+        }
+      });
+    }
 
     public class Init {
       public readonly GameObject gameObject;
       public readonly Camera camera;
+      public readonly PlayUI.Init playUIInit;
       readonly GameObject pauseButton;
 
       public Init(PlayScreen screen, Camera camera, GameObject pausePrefab) {
@@ -13,6 +27,8 @@ namespace Assets.Code.Screens.PlayUI {
         this.camera = camera;
         pauseButton = pausePrefab.clone(parent: gameObject.transform);
         pauseButton.name = "pause";
+        playUIInit = new StandardPlayUI.Init(screen.playUI);
+        initialized.value = F.some(this);
       }
 
       public class LevelInit : Screen {
