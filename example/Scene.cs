@@ -2,6 +2,7 @@
 using System.Collections.Immutable;
 using System.Linq;
 using System.Reflection;
+using Assets.Code.Ads;
 using Assets.Code.Audio.Jukebox;
 using Assets.Code.Cars;
 using Assets.Code.GameType;
@@ -33,6 +34,8 @@ public static class Scene {
     return o;
   }
 
+  static T add<T>(string name, Transform parent) where T : Component => go(name, parent).AddComponent<T>();
+
   static T prefab<T>(string name, params string[] children) where T : Component {
     var root = go(name, null, true, typeof(T));
     foreach (var path in children) {
@@ -54,7 +57,6 @@ public static class Scene {
   public static void serialize(object o, string field, object value) =>
     o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(o, value);
 
-  /// <summary>A level with its finish and a button that turns the music off.</summary>
   static void level(string name) => Host.registerScene(name, () => {
     var level = go("level", null, false, typeof(Level));
     go("car", level.transform, false, typeof(Collider2D));
@@ -65,11 +67,11 @@ public static class Scene {
   });
 
   public static void build() {
-    var mainCamera = go("main camera", null, false, typeof(Camera)).GetComponent<Camera>();
+    var mainCamera = add<Camera>("main camera", null);
     var backgroundRoot = go("background root", null);
-    var background = go("background", backgroundRoot.transform, false, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+    var background = add<SpriteRenderer>("background", backgroundRoot.transform);
     go("cloud-background", backgroundRoot.transform, false, typeof(GyroOffset));
-    go("jukebox", null, false, typeof(Jukebox)).GetComponent<Jukebox>().mixer = new JukeboxMixer { bg = new AudioMixerGroup { name = "bg" } };
+    add<Jukebox>("jukebox", null).mixer = new JukeboxMixer { bg = new AudioMixerGroup { name = "bg" } };
     var canvas = go("canvas", null, false, typeof(ScreensBinding));
     ((RectTransform) canvas.transform).sizeDelta = new Vector2(1920, 1080);
     var screens = canvas.GetComponent<ScreensBinding>();
@@ -77,7 +79,7 @@ public static class Scene {
     screens.settings = prefab<SettingsScreen>("settings screen", "close", "noAds", "about");
     screens.parentalGate = prefab<ParentalGateScreen>("parental gate");
     screens.play = prefab<PlayScreen>("play screen");
-    screens.play.playUI = go("play ui", screens.play.transform, false, typeof(StandardPlayUI)).GetComponent<StandardPlayUI>();
+    screens.play.playUI = add<StandardPlayUI>("play ui", screens.play.transform);
     ((RectTransform) screens.play.playUI.transform).sizeDelta = new Vector2(1920, 1080);
     screens.play.playUI.goZone = go("goZone", screens.play.playUI.transform);
     screens.about = prefab("about screen");
@@ -87,8 +89,8 @@ public static class Scene {
     screens.carSelect = prefab("car select", "button");
     screens.levelSelect = prefab("level select", "button");
     screens.levelFinished = prefab("level finished", "button", "next", "restart", "home", "cars", "settings");
-    screens.blackBackground = go("black background", canvas.transform, false, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
-    screens.whiteBackground = go("white background", canvas.transform, false, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+    screens.blackBackground = add<SpriteRenderer>("black background", canvas.transform);
+    screens.whiteBackground = add<SpriteRenderer>("white background", canvas.transform);
     screens.subscriptionPrefab = prefab<com.beltelor.LORVARELGame.tlpiab.SubscriptionBinding>("subscription");
 
     var cars = ImmutableList.Create(car("jeep"), car("truck"));
@@ -116,7 +118,7 @@ public static class Scene {
     var moreGames = prefab<TryMoreGamesLORVARELModule>("more games", "moreGames", "moreGames/topBar", "finishedAllLevels", "finishedAllLevels/continue");
     foreach (var t in new[] { "moreGames", "finishedAllLevels" }) moreGames.transform.Find(t).gameObject.SetActive(false);
 
-    main = go("main", null, false, typeof(GameMainController)).GetComponent<GameMainController>();
+    main = add<GameMainController>("main", null);
     main.gameData = new DataForGameType {
       war = war, selectedWorld = RxRef.a(forest), backgroundAudio = new AudioClip { name = "menu music" },
       tryMoreGamesLORVARELModule = moreGames, gamePrefabs = new GamePrefabs {
@@ -124,15 +126,15 @@ public static class Scene {
       }
     };
     main.background = background;
-    main.menuTerrain = go("terrain", null, false, typeof(Ferr2DT_PathTerrain)).GetComponent<Ferr2DT_PathTerrain>();
-    main.backgroundAudio = go("music", null, false, typeof(AudioSource)).GetComponent<AudioSource>();
+    main.menuTerrain = add<Ferr2DT_PathTerrain>("terrain", null);
+    main.backgroundAudio = add<AudioSource>("music", null);
     main.screens = screens;
-    main.loading = go("loading", canvas.transform, false, typeof(LoadingScreen)).GetComponent<LoadingScreen>();
+    main.loading = add<LoadingScreen>("loading", canvas.transform);
     main.mainCamera = mainCamera;
-    main.uiCamera = go("ui camera", null, false, typeof(Camera)).GetComponent<Camera>();
+    main.uiCamera = add<Camera>("ui camera", null);
     main.additionalButtonsPanel = (RectTransform) go("buttons", canvas.transform).transform;
-    main.rateUs = go("rate us", canvas.transform, false, typeof(RateUs)).GetComponent<RateUs>();
-    main.offerwall = go("offerwall", canvas.transform, false, typeof(Assets.Code.Ads.OfferwallButton)).GetComponent<Assets.Code.Ads.OfferwallButton>();
+    main.rateUs = add<RateUs>("rate us", canvas.transform);
+    main.offerwall = add<OfferwallButton>("offerwall", canvas.transform);
     main.allCars = new AllCars { models = cars.ToImmutableArray() };
   }
 

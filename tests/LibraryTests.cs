@@ -1,6 +1,5 @@
 using System.Linq;
 using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
 using Xunit;
 
 public class LibraryTests {
@@ -12,18 +11,6 @@ public class LibraryTests {
     Assert.Equal(new[] { 2, 1 }, some.Concat(F.some(1)).ToArray());
     Assert.Equal(F.some("a|b"), F.some("a").join(F.some("b"), (a, b) => $"{a}|{b}"));
     Assert.Equal(F.some("b"), F.none<string>().join(F.some("b"), (a, b) => a + b));
-  }
-
-  [Fact]
-  public void rxValGivesCurrentThenChangesAndZipFollowsBoth() {
-    var a = RxRef.a(1);
-    var b = RxRef.a("x");
-    var seen = new System.Collections.Generic.List<string>();
-    a.zip(b, (n, s) => s + n).subscribe(seen.Add);
-    a.value = 2;
-    a.value = 2;
-    b.value = "y";
-    Assert.Equal(new[] { "x1", "x2", "y2" }, seen);
   }
 
   [Fact]

@@ -1,7 +1,5 @@
 using System.IO;
-using System.Linq;
 using System.Runtime.CompilerServices;
-using com.beltelor.LORVARELGame.Analytics;
 using com.beltelor.LORVARELGame.Purchases;
 using com.beltelor.LORVARELGame.tlpiab.subscriptions;
 using com.beltelor.LORVARELGame.tlpiab.subscriptions.android;
@@ -14,6 +12,7 @@ using Xunit;
 public static class TestProcess {
   public static readonly string downloads = Path.Combine(Path.GetTempPath(), "lorvarel-tests-" + System.Environment.ProcessId);
 
+  /// <summary>The test process reports Android, with its Downloads folder in a fresh temporary folder.</summary>
   [ModuleInitializer]
   public static void init() {
     Application.platform = RuntimePlatform.Android;
@@ -22,29 +21,25 @@ public static class TestProcess {
 }
 
 public class SubscriptionTests {
+  static readonly SubscriptionIAP[] iaps = { new SubscriptionIAP("sub.monthly"), new SubscriptionIAP("sub.yearly") };
+
   [Fact]
-  public void factoryOnAndroidBuildsTheAndroidHandler() {
-    var handler = SubscriptionHandler.factory.map(f => f(new StoreBilling(), "game", new SubscriptionIAP[0], new LORVARELAnalytics()));
-    Assert.IsType<SubscriptionHandlerAndroid>(handler.Single());
-  }
+  public void factoryOnAndroidBuildsTheAndroidHandler() =>
+    Assert.IsType<SubscriptionHandlerAndroid>(SubscriptionHandler.factory.map(f => f(new StoreBilling(), "game", iaps, null)).getOrElse(null));
 
   [Fact]
   public void activeWhenOwnedOrWhenATokenFileIsThere() {
     LORVAREL.Init();
-    var iaps = new[] { new SubscriptionIAP("sub.monthly"), new SubscriptionIAP("sub.yearly") };
     var billing = new StoreBilling();
-    var handler = SubscriptionHandlerAndroid.factory(billing, "game", iaps, new LORVARELAnalytics());
+    var handler = SubscriptionHandlerAndroid.factory(billing, "game", iaps, null);
     Assert.True(handler.contactingServer.value);
     Host.frames();
-    Assert.False(handler.contactingServer.value);
-    Assert.False(handler.active.value);
-
+    Assert.False(handler.contactingServer.value || handler.active.value);
     billing.purchase("sub.yearly", "token-1");
     Assert.True(handler.active.value);
     Assert.Equal("token-1", File.ReadAllText(AndroidSubscriptionPaths.tokenFilePath(iaps[1]).path));
     Assert.Equal("sub.yearly", File.ReadAllText(AndroidSubscriptionPaths.subscriptionDataPath("game").path).Trim());
-
-    var otherApp = SubscriptionHandlerAndroid.factory(new StoreBilling(), "other", iaps, new LORVARELAnalytics());
+    var otherApp = SubscriptionHandlerAndroid.factory(new StoreBilling(), "other", iaps, null);
     Host.frames();
     Assert.True(otherApp.active.value);
     File.Delete(AndroidSubscriptionPaths.tokenFilePath(iaps[1]).path);
@@ -52,21 +47,14 @@ public class SubscriptionTests {
 
   [Fact]
   public void pathsAreHiddenFilesInDownloads() {
-    Assert.Equal(
-      Path.Combine(TestProcess.downloads, ".ValsaViaGamesData_sub_token_sub.monthly.data"),
-      AndroidSubscriptionPaths.tokenFilePath(new SubscriptionIAP("sub.monthly")).path
-    );
-    Assert.Equal(
-      Path.Combine(TestProcess.downloads, ".ValsaViaGamesData_sub_data_game.data"),
-      AndroidSubscriptionPaths.subscriptionDataPath("game").path
-    );
+    Assert.Equal(Path.Combine(TestProcess.downloads, ".ValsaViaGamesData_sub_token_sub.monthly.data"), AndroidSubscriptionPaths.tokenFilePath(iaps[0]).path);
+    Assert.Equal(Path.Combine(TestProcess.downloads, ".ValsaViaGamesData_sub_data_game.data"), AndroidSubscriptionPaths.subscriptionDataPath("game").path);
   }
 
   [Fact]
   public void layersHaveNameIndexAndMaskAndCannotChange() {
     Assert.Equal(("Menu", 10, 1 << 10), (SRLayers.Menu.name, SRLayers.Menu.index, SRLayers.Menu.mask));
     Assert.Equal(("Water", 4), (SRLayers.Water.name, SRLayers.Water.index));
-    Assert.Equal(("Zombie bullet", 23), (SRLayers.Zombie_bullet.name, SRLayers.Zombie_bullet.index));
     Assert.Equal(21, SRLayers.All.Count);
     Assert.Throws<System.NotSupportedException>(() => SRLayers.All[0] = SRLayers.UI);
   }

@@ -1,5 +1,5 @@
-// Stand-in for the ad network: a banner is an object named "banner"; interstitials and rewarded
-// ads are logged, and a rewarded ad counts as watched.
+// Stand-in for the ad network: a banner is an object named "banner"; interstitials, rewarded ads
+// and the offerwall are logged, and a rewarded ad counts as watched.
 using System;
 
 namespace com.beltelor.LORVARELGame.AdNetworks {
@@ -7,7 +7,11 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
     readonly IRxRef<bool> _bannerShowing = RxRef.a(false);
     GameObject banner;
 
-    public static IAds create() => new AdNetwork();
+    /// <summary>Starts the network, which offers a game-handled offerwall.</summary>
+    public static IAds create(Promise<Offerwall> offerwall) {
+      offerwall.complete(new Offerwall(new Either<GameHandledOfferwall, ISdkOfferwall>(new GameHandledOfferwall(() => Log.info("Ad: offerwall")))));
+      return new AdNetwork();
+    }
 
     public bool suicided => false;
     public IRxVal<bool> bannerShowing => _bannerShowing;

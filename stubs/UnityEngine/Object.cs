@@ -18,17 +18,9 @@ namespace UnityEngine {
         for (var t = o.GetType(); t != typeof(Component); t = t.BaseType)
           foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly)
-              f.SetValue(c, relinked(f.GetValue(o), map));
+              f.SetValue(c, f.GetValue(o) is Object v ? map.GetValueOrDefault(v, v) : f.GetValue(o));
       copy.refresh();
       return (T) map[original];
-    }
-
-    static object relinked(object v, Dictionary<Object, Object> map) {
-      if (v is Object o) return map.GetValueOrDefault(o, o);
-      if (v is not Object[] arr) return v;
-      var copy = (Object[]) arr.Clone();
-      for (var i = 0; i < copy.Length; i++) if (copy[i] is not null) copy[i] = map.GetValueOrDefault(copy[i], copy[i]);
-      return copy;
     }
 
     public static void Destroy(Object o) {

@@ -5,7 +5,6 @@ namespace UnityEngine {
   public struct Vector2 {
     public float x, y;
     public Vector2(float x, float y) { this.x = x; this.y = y; }
-    public override string ToString() => $"({x}, {y})";
   }
 
   public struct Vector3 {
@@ -15,7 +14,6 @@ namespace UnityEngine {
     public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
     public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
     public static explicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-    public override string ToString() => $"({x}, {y}, {z})";
   }
 
   public struct Rect { public Vector2 size; }

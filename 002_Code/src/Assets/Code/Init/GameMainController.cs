@@ -32,12 +32,13 @@ namespace Assets.Code.Init {
     public void Start() {
       var analytics = new LORVARELAnalytics();
       var billing = new StoreBilling();
+      var offerwallP = new Promise<Offerwall>();
       StartCoroutine(init(
         new MainControllerCommonArgs {
           gameData = gameData, background = background, menuTerrain = menuTerrain, backgroundAudio = backgroundAudio
         },
         () => new AdsInitPart(
-          new DelayedInitSubsystem<IAds>(AdNetwork.create), new Future<Offerwall>(), offerwall,
+          new DelayedInitSubsystem<IAds>(() => AdNetwork.create(offerwallP)), offerwallP.future, offerwall,
           showBannerScreens.ToImmutableArray(), alwaysRefreshBanner
         ),
         (selectedWorld, ads) => {

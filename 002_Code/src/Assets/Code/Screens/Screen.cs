@@ -32,6 +32,7 @@ namespace Assets.Code.Screens {
     public Screen(ScreensEnum screenType, GameObject gameObject) {
       this.screenType = screenType;
       this.gameObject = gameObject;
+      if (gameObject) showOfferwallOpts = F.opt(gameObject.GetComponent<OfferwallOpts>());
       setVisible(false);
     }
 

@@ -1,5 +1,5 @@
 namespace Assets.Code.Ads {
-  public class OfferwallOpts {
+  public class OfferwallOpts : MonoBehaviour {
     public bool gameHandled = true, sdk = true;
     public bool shouldShowOfferwall(Offerwall offerwall) => offerwall.fns.isLeft ? gameHandled : sdk;
   }
