@@ -7,6 +7,7 @@ using Assets.Code.Audio.Jukebox;
 using Assets.Code.Cars;
 using Assets.Code.GameType;
 using Assets.Code.Init;
+using Assets.Code.MiniGames;
 using Assets.Code.Models;
 using Assets.Code.Screens;
 using Assets.Code.Screens.Bindings;
@@ -135,7 +136,14 @@ public static class Scene {
     main.additionalButtonsPanel = (RectTransform) go("buttons", canvas.transform).transform;
     main.rateUs = add<RateUs>("rate us", canvas.transform);
     main.offerwall = add<OfferwallButton>("offerwall", canvas.transform);
-    main.allCars = new AllCars { models = cars.ToImmutableArray() };
+    var buggy = car("buggy");
+    buggy.prefab.supportsMiniGames = true;
+    main.allCars = new AllCars { models = cars.Add(buggy).ToImmutableArray() };
+    main.gameConfig.miniGames = F.some(new MiniGamesCfg { miniGamesButtonType = MiniGamesButtonType.StartScreenSmall });
+    var miniGamesButton = prefab<UIClickForwarder>("mini games");
+    main.gameData.miniGamesData = F.some(new MiniGamesData {
+      screenPrefab = prefab<MiniGamesScreen>("mini games screen"), buttonPrefabSmall = miniGamesButton, buttonPrefabLarge = miniGamesButton
+    });
   }
 
   public static void settle() {

@@ -1,34 +1,25 @@
 using Assets.Code.Ads;
-using com.beltelor.LORVARELGame;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 public class AdsAndPurchasesTests {
-  static string screen => LORVARELSettings.currentScreen.getOrElse("");
-
-  static void start(string bannerScreen, params string[] clicks) {
-    Host.unloadAll();
-    Scene.build();
-    Scene.main.showBannerScreens = new[] { bannerScreen };
-    Scene.main.gameConfigCommon.init.initLORVARELAdsAtNthLevelLoad = 1;
-    Scene.main.gameData.tryMoreGamesLORVARELModule.ready = bannerScreen == "MoreGames";
-    Scene.main.screens.start.gameObject.AddComponent<OfferwallOpts>();
-    Scene.settle();
-    foreach (var name in clicks) {
-      Assert.True(Scene.input(name), name);
-      Scene.settle();
-    }
-  }
+  static void start(string bannerScreen, params string[] clicks) => Play.start(m => {
+    m.showBannerScreens = new[] { bannerScreen };
+    m.gameConfigCommon.init.initLORVARELAdsAtNthLevelLoad = 1;
+    m.gameData.tryMoreGamesLORVARELModule.ready = bannerScreen == "MoreGames";
+    m.screens.start.gameObject.AddComponent<OfferwallOpts>();
+  }, clicks);
 
   [Fact]
   public void bannersShowOnListedScreensOnceAdsStartAndTheOfferwallButtonWithoutOne() {
     start("Start", "start");
-    Assert.False(GameObject.Find("banner") || Scene.main.offerwall.gameObject.activeSelf);
+    Assert.False(GameObject.Find("banner") || main.offerwall.gameObject.activeSelf);
     start("Start", "start", "finish", "home");
     Assert.True(GameObject.Find("banner"));
-    Assert.False(Scene.main.offerwall.gameObject.activeSelf);
+    Assert.False(main.offerwall.gameObject.activeSelf);
     start("", "start", "finish", "home");
-    Assert.True(Scene.main.offerwall.gameObject.activeSelf);
+    Assert.True(main.offerwall.gameObject.activeSelf);
   }
 
   [Fact]
@@ -40,9 +31,8 @@ public class AdsAndPurchasesTests {
   [Fact]
   public void anExpandedSubscriptionBarTakesBackAndMarksTheScreenInfo() {
     start("", "settings", "subscription");
-    Assert.Equal("subs", Scene.main.screenInfo.future.value.getOrElse(null)().additional.getOrElse(""));
-    Scene.input("back");
-    Scene.settle();
+    Assert.Equal("subs", main.screenInfo.future.value.getOrElse(null)().additional.getOrElse(""));
+    click("back");
     Assert.Equal("Settings", screen);
   }
 
@@ -50,5 +40,27 @@ public class AdsAndPurchasesTests {
   public void moreGamesOpensItsScreenWhenReady() {
     start("MoreGames", "moreGames");
     Assert.Equal("MoreGames", screen);
+  }
+
+  [Fact]
+  public void rateUsShowsOnTheResultsOfAWorldsLastLevelOnly() {
+    start("", "start", "finish", "next", "finish");
+    Assert.True(main.rateUs.gameObject.activeSelf);
+    click("home");
+    Assert.False(main.rateUs.gameObject.activeSelf);
+  }
+
+  [Fact]
+  public void theCrossPromoShowsUntilTheOfferwallComes() {
+    start("");
+    Assert.True(GameObject.Find("xPromo"));
+    start("", "start", "finish", "home");
+    Assert.False(GameObject.Find("xPromo"));
+  }
+
+  [Fact]
+  public void miniGamesOpenFromTheStartScreensButton() {
+    start("", "mini games");
+    Assert.Equal("MiniGames", screen);
   }
 }

@@ -8,27 +8,32 @@ using com.beltelor.LORVARELGame;
 using com.beltelor.LORVARELLib.GyroInput;
 using UnityEngine;
 using Xunit;
+using static Play;
 
-public class GameTests {
-  static GameMainController main;
-  static WorldModel forest => main.gameData.war.worlds[0];
-  static WorldModel desert => main.gameData.war.worlds[1];
-  static string screen => LORVARELSettings.currentScreen.getOrElse("");
+/// <summary>The game from its start, as a player runs it.</summary>
+public static class Play {
+  public static GameMainController main => Scene.main;
+  public static string screen => LORVARELSettings.currentScreen.getOrElse("");
 
-  static void start(System.Action<GameMainController> setup = null) {
+  public static void start(System.Action<GameMainController> setup = null, params string[] clicks) {
     Host.unloadAll();
     Scene.build();
-    main = Scene.main;
     setup?.Invoke(main);
     Scene.settle();
+    click(clicks);
   }
 
-  static void click(params string[] names) {
+  public static void click(params string[] names) {
     foreach (var name in names) {
       Assert.True(Scene.input(name), name + " on " + screen);
       Scene.settle();
     }
   }
+}
+
+public class GameTests {
+  static WorldModel forest => main.gameData.war.worlds[0];
+  static WorldModel desert => main.gameData.war.worlds[1];
 
   [Fact]
   public void startShowsTheStartScreenInTheFirstWorldsLook() {
@@ -49,8 +54,7 @@ public class GameTests {
 
   [Fact]
   public void firstRaceLoadsTheFirstLevelAtOnceAndItsFinishShowsTheResults() {
-    start();
-    click("start");
+    start(null, "start");
     Assert.Equal("Play", screen);
     Assert.Equal(-1, main.mainCamera.cullingMask);
     Assert.False(GameObject.Find("back"));
@@ -63,8 +67,7 @@ public class GameTests {
 
   [Fact]
   public void worldSelectLeadsByTheWorldsLockAdsStartAtTheirNthLoadAndGyroFollowsPlay() {
-    start(m => m.gameConfigCommon.init.initLORVARELAdsAtNthLevelLoad = 2);
-    click("start", "finish", "home", "start", "Desert");
+    start(m => m.gameConfigCommon.init.initLORVARELAdsAtNthLevelLoad = 2, "start", "finish", "home", "start", "Desert");
     Assert.Equal("WorldSelect", screen);
     click("No connection to the Internet", "Close", "Forest", "jeep", "Forest 2", "finish", "home", "start", "Desert");
     Assert.Equal("WorldUnlock", screen);
@@ -128,8 +131,7 @@ public class GameTests {
 
   [Fact]
   public void oneScreenEventAFrameAndTheBackAndSettingsButtons() {
-    start();
-    click("settings");
+    start(null, "settings");
     Assert.Equal("Settings", screen);
     Assert.False(GameObject.Find("settings"));
     click("about", "back", "close");

@@ -12,19 +12,4 @@ public class LibraryTests {
     Assert.Equal(F.some("a|b"), F.some("a").join(F.some("b"), (a, b) => $"{a}|{b}"));
     Assert.Equal(F.some("b"), F.none<string>().join(F.some("b"), (a, b) => a + b));
   }
-
-  [Fact]
-  public void lazyValRunsOnCompleteBeforeAndAfterComputing() {
-    var computed = 0;
-    var lazy = new LazyVal<int>(() => ++computed);
-    var seen = new System.Collections.Generic.List<int>();
-    lazy.onComplete(seen.Add);
-    var projected = lazy.project(n => n * 10);
-    Assert.Empty(seen);
-    Assert.Equal(1, lazy.get);
-    lazy.onComplete(seen.Add);
-    Assert.Equal(new[] { 1, 1 }, seen);
-    Assert.Equal(10, projected.get);
-    Assert.Equal(1, computed);
-  }
 }

@@ -9,19 +9,11 @@ using UnityEngine.EventSystems;
 using Xunit;
 
 public class WorldUIButtonTests {
-  static AudioSource music => Scene.main.backgroundAudio;
-
-  static void startLevel() {
-    Host.unloadAll();
-    Scene.build();
-    Scene.settle();
-    Scene.input("start");
-    Scene.settle();
-  }
+  static AudioSource music => Play.main.backgroundAudio;
 
   [Fact]
   public void itsCopyFollowsTheObjectAboveGoZoneAndATouchRunsItsEvents() {
-    startLevel();
+    Play.start(null, "start");
     var copy = (RectTransform) GameObject.Find("music off").transform;
     var goZone = GameObject.Find("goZone").transform;
     Assert.Same(goZone.parent, copy.parent);
@@ -33,7 +25,7 @@ public class WorldUIButtonTests {
   }
 
   static (WorldUIButton, UIDownUpForwarder) buttonIn(bool disableOnClick, bool turnOnButtonOnEnable, bool onlyTouch) {
-    startLevel();
+    Play.start(null, "start");
     GameObject.Find("music switch").GetComponent<WorldUIButton>().enabled = false;
     var button = new GameObject("rules").AddComponent<WorldUIButton>();
     Scene.serialize(button, "prefab", new GameObject("rules button", true, typeof(RectTransform), typeof(UIDownUpForwarder)).GetComponent<UIDownUpForwarder>());
