@@ -48,11 +48,7 @@ namespace com.beltelor.LORVARELLib.Functional {
 
     public static Option<A> flatten<A>(this Option<Option<A>> opt) => opt.flatMap(a => a);
 
-    public static LazyVal<B> upcast<A, B>(this LazyVal<A> lazy) where A : B {
-      var upcasted = new LazyVal<B>(() => lazy.get);
-      lazy.onComplete(a => { _ = upcasted.get; });
-      return upcasted;
-    }
+    public static LazyVal<B> upcast<A, B>(this LazyVal<A> lazy) where A : B => lazy.project<B>(a => a);
 
     public static Option<NonEmpty<ImmutableList<A>>> toNonEmpty<A>(this ImmutableList<A> list) =>
       list.IsEmpty ? none<NonEmpty<ImmutableList<A>>>() : some(new NonEmpty<ImmutableList<A>>(list));
