@@ -1,6 +1,5 @@
 using System;
 using com.beltelor.LORVARELGame;
-using UnityEngine;
 
 // Reads a line at a time: the name of an object to click or a host word; then prints the screen.
 if (Array.IndexOf(args, "--android") >= 0) Application.platform = RuntimePlatform.Android;

@@ -1,29 +1,18 @@
 // The host's part: builds the main scene and registers the level scenes, as Unity loads them.
-using System.Collections.Immutable;
-using System.Linq;
 using System.Reflection;
 using Assets.Code.Ads;
 using Assets.Code.Audio.Jukebox;
-using Assets.Code.Cars;
 using Assets.Code.GameType;
 using Assets.Code.Init;
 using Assets.Code.MiniGames;
-using Assets.Code.Models;
-using Assets.Code.Screens;
 using Assets.Code.Screens.Bindings;
 using Assets.Code.Screens.MoreGames;
 using Assets.Code.Screens.PlayUI;
 using Assets.Code.UI;
 using com.beltelor.LORVARELGame.Components.Controller;
-using com.beltelor.LORVARELLib.Components;
-using Assets.modules.code_events.Events;
-using Assets.modules.module_sounds;
 using com.beltelor.LORVARELLib.Collection;
-using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.GyroInput;
-using com.beltelor.LORVARELLib.Reactive;
 using modules.jukebox.types;
-using UnityEngine;
 using UnityEngine.Audio;
 
 public static class Scene {

@@ -1,5 +1,4 @@
 using Assets.Code.Ads;
-using UnityEngine;
 using Xunit;
 using static Play;
 

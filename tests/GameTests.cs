@@ -1,12 +1,7 @@
-using System.Linq;
 using Assets.Code.Audio.Jukebox;
 using Assets.Code.Init;
-using Assets.Code.Models;
-using Assets.Code.Screens.Events;
-using Assets.modules.code_events.Events;
 using com.beltelor.LORVARELGame;
 using com.beltelor.LORVARELLib.GyroInput;
-using UnityEngine;
 using Xunit;
 using static Play;
 

@@ -1,5 +1,3 @@
-using System.Linq;
-using com.beltelor.LORVARELLib.Functional;
 using Xunit;
 
 public class LibraryTests {

@@ -1,10 +1,8 @@
 using System.IO;
 using System.Runtime.CompilerServices;
-using com.beltelor.LORVARELGame.Purchases;
 using com.beltelor.LORVARELGame.tlpiab.subscriptions;
 using com.beltelor.LORVARELGame.tlpiab.subscriptions.android;
 using com.beltelor.LORVARELLib.Utilities;
-using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]

@@ -1,10 +1,6 @@
-using Assets.Code.Models;
 using Assets.Code.UI;
-using Assets.modules.code_events.Events;
 using com.beltelor.LORVARELGame.Components.Controller;
-using com.beltelor.LORVARELLib.Components;
 using com.beltelor.LORVARELLib.GyroInput;
-using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 
