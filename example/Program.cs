@@ -1,8 +1,8 @@
 using System;
-using com.beltelor.LORVARELGame;
 
 // Reads a line at a time: the name of an object to click or a host word; then prints the screen.
 if (Array.IndexOf(args, "--android") >= 0) Application.platform = RuntimePlatform.Android;
+AdNetwork.sdkOfferwall = Array.IndexOf(args, "--sdk-offerwall") >= 0;
 Scene.build();
 Scene.settle();
 Console.WriteLine("screen: " + LORVARELSettings.currentScreen.getOrElse("none"));

@@ -1,18 +1,6 @@
 // The host's part: builds the main scene and registers the level scenes, as Unity loads them.
-using System.Reflection;
-using Assets.Code.Ads;
-using Assets.Code.Audio.Jukebox;
-using Assets.Code.GameType;
-using Assets.Code.Init;
-using Assets.Code.MiniGames;
 using Assets.Code.Screens.Bindings;
-using Assets.Code.Screens.MoreGames;
 using Assets.Code.Screens.PlayUI;
-using Assets.Code.UI;
-using com.beltelor.LORVARELGame.Components.Controller;
-using com.beltelor.LORVARELLib.Collection;
-using com.beltelor.LORVARELLib.GyroInput;
-using modules.jukebox.types;
 using UnityEngine.Audio;
 
 public static class Scene {
@@ -66,6 +54,7 @@ public static class Scene {
     ((RectTransform) canvas.transform).sizeDelta = new Vector2(1920, 1080);
     var screens = canvas.GetComponent<ScreensBinding>();
     screens.start = prefab<StartScreen>("start screen", "start", "settings", "xPromo", "moreGames", "miniGamesSmall", "miniGamesLarge");
+    screens.start.gameObject.AddComponent<OfferwallOpts>();
     screens.settings = prefab<SettingsScreen>("settings screen", "close", "noAds", "about");
     screens.parentalGate = prefab<ParentalGateScreen>("parental gate");
     screens.play = prefab<PlayScreen>("play screen");

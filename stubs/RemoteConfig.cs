@@ -1,6 +1,4 @@
 // Stand-in for the remote config service: the config is there as soon as it is asked for.
-using com.beltelor.LORVARELGame.Configuration;
-using com.beltelor.LORVARELGame.Init;
 
 namespace com.beltelor.LORVARELGame {
   public static class RemoteConfig {

@@ -1,8 +1,3 @@
-using Assets.Code.Audio.Jukebox;
-using Assets.Code.Init;
-using com.beltelor.LORVARELGame;
-using com.beltelor.LORVARELLib.GyroInput;
-using Xunit;
 using static Play;
 
 /// <summary>The game from its start, as a player runs it.</summary>
@@ -12,6 +7,7 @@ public static class Play {
 
   public static void start(System.Action<GameMainController> setup = null, params string[] clicks) {
     Host.unloadAll();
+    AdNetwork.sdkOfferwall = false;
     Scene.build();
     setup?.Invoke(main);
     Scene.settle();

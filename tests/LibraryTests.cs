@@ -1,5 +1,3 @@
-using Xunit;
-
 public class LibraryTests {
   [Fact]
   public void optionQueriesAndJoin() {

@@ -1,9 +1,5 @@
-using System.IO;
 using System.Runtime.CompilerServices;
-using com.beltelor.LORVARELGame.tlpiab.subscriptions;
 using com.beltelor.LORVARELGame.tlpiab.subscriptions.android;
-using com.beltelor.LORVARELLib.Utilities;
-using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 

@@ -1,9 +1,3 @@
-using Assets.Code.UI;
-using com.beltelor.LORVARELGame.Components.Controller;
-using com.beltelor.LORVARELLib.GyroInput;
-using UnityEngine.EventSystems;
-using Xunit;
-
 public class WorldUIButtonTests {
   static AudioSource music => Play.main.backgroundAudio;
 

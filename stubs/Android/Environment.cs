@@ -1,6 +1,5 @@
 // Stand-in for Android's OS binding: the public Downloads folder is a folder of this machine,
 // ~/Downloads, or the folder that LORVAREL_DOWNLOADS names, made when missing as Android always has it.
-using System.IO;
 
 namespace com.beltelor.LORVARELLib.Android.Bindings.android.os {
   public static class Environment {

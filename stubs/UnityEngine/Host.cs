@@ -1,8 +1,5 @@
 // Stand-in for the Unity engine: the frame loop, scene loading and pointer input that Unity runs.
 using System;
-using System.Collections;
-using System.Reflection;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine {
   public static class Host {

@@ -1,7 +1,5 @@
 // Stand-in for the Unity engine: objects, components and their life cycle, run by Host's frame loop.
 using System;
-using System.Collections;
-using System.Reflection;
 
 namespace UnityEngine {
   public class Object {

@@ -1,6 +1,3 @@
-using System.IO;
-using com.beltelor.LORVARELGame.Purchases.IAP;
-
 namespace com.beltelor.LORVARELGame.tlpiab.subscriptions.android {
   public class SubscriptionHandlerAndroid : ISubscriptionHandler {
     public IRxVal<bool> active { get; }

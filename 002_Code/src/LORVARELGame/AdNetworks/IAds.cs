@@ -11,7 +11,7 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
   }
 
   public record Offerwall(Either<GameHandledOfferwall, ISdkOfferwall> fns);
-  public record GameHandledOfferwall(Action open);
+  public record GameHandledOfferwall;
 
   public interface ISdkOfferwall {
     void setEnabled(bool enabled);

@@ -1,5 +1,3 @@
-using com.beltelor.LORVARELGame.Purchases.IAP;
-
 namespace com.beltelor.LORVARELGame.tlpiab {
   public interface ITLPIAB : IAPStateProvider {
     Future<Option<StoreKind>> billingSupported { get; }

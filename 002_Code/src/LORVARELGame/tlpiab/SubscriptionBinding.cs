@@ -1,8 +1,7 @@
-using com.beltelor.LORVARELLib.dispose;
-
 namespace com.beltelor.LORVARELGame.tlpiab {
   public class SubscriptionBinding : MonoBehaviour {
     public enum DisplayState { Closed, Minimal, TopBarVisible, Expanded }
+    public DisplayState state;
 
     public class Init {
       public readonly IDisposableTracker tracker = new DisposableTracker();
@@ -14,6 +13,7 @@ namespace com.beltelor.LORVARELGame.tlpiab {
         SubscriptionIAP[] subscriptionData, LORVARELAnalytics analytics, bool useAccelerometerToMoveSubscriptionKey
       ) {
         isActive.subscribe(tracker, binding.gameObject.SetActive);
+        displayState.subscribe(tracker, s => binding.state = s);
         binding.gameObject.uiClick().subscribe(tracker, _ => displayState.value = DisplayState.Expanded);
       }
 

@@ -1,5 +1,3 @@
-using UnityEngine.EventSystems;
-
 namespace com.beltelor.LORVARELLib.Components {
   public class UIClickForwarder : MonoBehaviour, IPointerClickHandler {
     readonly Subject<PointerEventData> _onClick = new Subject<PointerEventData>();

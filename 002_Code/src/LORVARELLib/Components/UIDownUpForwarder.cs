@@ -1,5 +1,3 @@
-using UnityEngine.EventSystems;
-
 namespace com.beltelor.LORVARELLib.Components {
   public class UIDownUpForwarder : MonoBehaviour, IPointerDownHandler, IPointerUpHandler {
     readonly Subject<PointerEventData> _onDown = new Subject<PointerEventData>(), _onUp = new Subject<PointerEventData>();

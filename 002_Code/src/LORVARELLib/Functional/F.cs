@@ -1,5 +1,4 @@
 using System;
-using com.beltelor.LORVARELLib.Collection;
 
 namespace com.beltelor.LORVARELLib.Functional {
   public delegate R Fn<out R>();

@@ -1,5 +1,3 @@
-using System.Collections;
-
 namespace com.beltelor.LORVARELLib.Functional {
   public readonly struct Option<A> : IEnumerable<A> {
     public static readonly Option<A> None = new Option<A>();

@@ -1,5 +1,4 @@
 using System;
-using com.beltelor.LORVARELLib.dispose;
 
 namespace com.beltelor.LORVARELLib.Reactive {
   public interface ISubscription {

@@ -1,5 +1,3 @@
-using modules.jukebox.types;
-
 namespace Assets.Code.Audio.Jukebox {
   public class Jukebox : MonoBehaviour {
     public static Jukebox instance;

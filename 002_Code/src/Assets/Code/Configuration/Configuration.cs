@@ -1,5 +1,3 @@
-using Assets.Code.MiniGames;
-
 namespace Assets.Code.Configuration {
   public class GameConfig {
     public Option<MiniGamesCfg> miniGames;

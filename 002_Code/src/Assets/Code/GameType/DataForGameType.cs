@@ -1,6 +1,3 @@
-using Assets.Code.MiniGames;
-using Assets.Code.Screens.MoreGames;
-
 namespace Assets.Code.GameType {
   public class DataForGameType {
     public WarModel war;

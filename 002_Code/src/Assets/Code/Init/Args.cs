@@ -1,11 +1,3 @@
-using Assets.Code.Ads.GreedyGame;
-using Assets.Code.GameType;
-using Assets.Code.UI;
-using com.beltelor.LORVARELGame;
-using com.beltelor.LORVARELGame.Configuration;
-using com.beltelor.LORVARELGame.Init;
-using com.beltelor.LORVARELGame.tlpiab;
-
 namespace Assets.Code.Init {
   public class MainControllerCommonArgs {
     public DataForGameType gameData;

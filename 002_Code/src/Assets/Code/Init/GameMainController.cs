@@ -1,12 +1,4 @@
-using Assets.Code.Ads;
-using Assets.Code.GameType;
-using Assets.Code.UI;
-using com.beltelor.LORVARELGame;
 using com.beltelor.LORVARELGame.Components.MouseCursor;
-using com.beltelor.LORVARELGame.Init;
-using com.beltelor.LORVARELGame.tlpiab;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Utilities;
 
 namespace Assets.Code.Init {
   public class GameMainController : MainController<AdsInitPart, GameScreensInitPart, PurchasesInitPart> {

@@ -1,7 +1,3 @@
-using Assets.Code.Ads;
-using com.beltelor.LORVARELGame.Init;
-using com.beltelor.LORVARELGame.tlpiab.subscriptions;
-
 namespace Assets.Code.Init {
   public class AdsInitPart {
     public readonly IDelayedInitSubsystem<IAds> subsystem;

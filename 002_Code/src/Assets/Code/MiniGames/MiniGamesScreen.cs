@@ -1,5 +1,3 @@
-using com.beltelor.LORVARELLib.Collection;
-
 namespace Assets.Code.MiniGames {
   public class MiniGamesScreen : MonoBehaviour {
     public class Init : Screen {

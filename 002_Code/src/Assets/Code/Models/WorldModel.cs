@@ -1,5 +1,4 @@
 using System;
-using com.beltelor.LORVARELLib.Collection;
 using UnityEngine.Audio;
 
 namespace Assets.Code.Models {

@@ -1,5 +1,3 @@
-using Assets.Code.Init;
-
 namespace Assets.Code.Screens {
   public class WorldSelectScreen : Screen {
     public readonly IRxObservable<WorldModel> worldClick;

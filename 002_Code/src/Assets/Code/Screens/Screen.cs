@@ -1,6 +1,3 @@
-using Assets.Code.Ads;
-using UnityEngine.EventSystems;
-
 namespace Assets.Code.Screens {
   public interface IScreen { }
 

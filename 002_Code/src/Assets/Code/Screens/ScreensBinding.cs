@@ -1,10 +1,6 @@
 using System;
-using Assets.Code.Ads.GreedyGame;
 using Assets.Code.Currency;
-using Assets.Code.Init;
 using Assets.Code.Screens.Unlock;
-using com.beltelor.LORVARELGame.tlpiab;
-using com.beltelor.LORVARELLib.Data;
 
 namespace Assets.Code.Screens {
   public class ScreensBinding : MonoBehaviour {

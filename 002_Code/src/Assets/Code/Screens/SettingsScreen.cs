@@ -1,5 +1,3 @@
-using com.beltelor.LORVARELGame.tlpiab;
-
 namespace Assets.Code.Screens {
   public class SettingsScreen : MonoBehaviour {
     public class Init : Screen {

@@ -1,6 +1,3 @@
-using Assets.Code.Ads.GreedyGame;
-using com.beltelor.LORVARELGame;
-
 namespace Assets.Code.Screens {
   public class StartScreen : MonoBehaviour {
     public class Init : Screen, IStartScreen {

@@ -1,5 +1,3 @@
-using com.beltelor.LORVARELGame.Configuration;
-
 namespace Assets.Code.UI {
   public class RateUs : MonoBehaviour {
     public void init(Future<LORVARELConfig> config, GameConfigCommon gameConfigCommon, LazyVal<DialogFactory> dialogFactory) =>

@@ -1,5 +1,3 @@
-using com.beltelor.LORVARELGame;
-
 namespace Assets.Code.Screens.MoreGames {
   public class TryMoreGamesLORVARELModule : MonoBehaviour {
     public bool ready;

@@ -1,5 +1,3 @@
-using com.beltelor.LORVARELGame.Components.Controller;
-
 namespace Assets.Code.Screens.PlayUI {
   public class PlayUI {
     public enum PauseState { PLAYING, PAUSED }
