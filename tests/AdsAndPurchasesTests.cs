@@ -78,9 +78,10 @@ public class AdsAndPurchasesTests {
 
   [Fact]
   public void moreGamesWithoutItsModuleOpensTheUrl() {
-    var log = new StringWriter();
+    var (err, log) = (System.Console.Error, new StringWriter());
     System.Console.SetError(log);
     start("", "moreGames");
+    System.Console.SetError(err);
     Assert.Contains("OpenURL https://example.com/more-games", log.ToString());
   }
 

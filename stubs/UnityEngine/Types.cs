@@ -56,7 +56,7 @@ namespace UnityEngine {
 
   public enum KeyCode { None }
 
-  public enum RuntimePlatform { LinuxPlayer, Android, IPhonePlayer }
+  public enum RuntimePlatform { LinuxPlayer, Android }
 
   public static class Application {
     public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;

@@ -11,9 +11,6 @@ namespace com.beltelor.LORVARELGame.Configuration {
 }
 
 namespace com.beltelor.LORVARELGame.Components.MouseCursor {
-  using LORVARELLib.Reactive;
-  using UnityEngine;
-
   public class ControllerMouseCursor {
     public class Init {
       public readonly IRxVal<Vector2> cursorPosition = RxVal.cached(default(Vector2));

@@ -1,5 +1,5 @@
 namespace com.beltelor.LORVARELGame.Purchases {
-  public enum StoreKind { GooglePlay, AppStore }
+  public enum StoreKind { GooglePlay }
 
   public record IAPStore(StoreKind storeKind);
   public record SubscriptionIAP(string uniqueId);
