@@ -60,6 +60,7 @@ public class GameTests {
   public void worldSelectLeadsByTheWorldsLockAdsStartAtTheirNthLoadAndGyroFollowsPlay() {
     start(m => m.gameConfigCommon.init.initLORVARELAdsAtNthLevelLoad = 2, "start", "finish", "home", "start", "Desert");
     Assert.Equal("WorldSelect", screen);
+    forest.binding.backgroundImageColorInMenu = default;
     click("No connection to the Internet", "Close", "Forest", "jeep", "Forest 2", "finish", "home", "start", "Desert");
     Assert.Equal("WorldUnlock", screen);
     click("unlock", "Desert", "truck");
@@ -68,6 +69,7 @@ public class GameTests {
     click("Desert 2");
     Assert.Equal("LevelSelect", screen);
     click("Desert 1");
+    Assert.Equal(default(Color), main.background.color);
     Assert.Equal(-5, Physics2D.gravity.y);
     Assert.False(GyroOffset.instance.enabled);
     Assert.Equal(1, GameObject.Find("cloud-background").transform.localScale.x);

@@ -58,19 +58,21 @@ namespace Assets.Code.Init {
       var screensPart = createScreensPart(args.gameData.selectedWorld, adsPart);
       
       Option<GameObject> backgroundInst = F.none<GameObject>();
+      Option<ISubscription> colorSubscription = F.none<ISubscription>();
       args.gameData.selectedWorld.subscribe(w => {
         foreach (var i in backgroundInst) Destroy(i);
+        foreach (var s in colorSubscription) s.unsubscribe();
         backgroundInst = F.none<GameObject>();
         
         args.background.sprite = null;
         w.binding.backgroundEither.value.voidFold(
           backgroundSprite => {
             args.background.sprite = backgroundSprite;
-            screensPart.sc.active.map(s => s.screenType == ScreensEnum.Play)
+            colorSubscription = F.some(screensPart.sc.active.map(s => s.screenType == ScreensEnum.Play)
             .subscribe(args.background.gameObject, play => {
                 args.background.color = play ? Color.white : w.binding.backgroundImageColorInMenu;
               }
-            );
+            ));
           },
           bgGo => {
             var bgInst = Instantiate(bgGo);
