@@ -111,7 +111,7 @@ namespace Assets.Code.Init {
       createPurchasesPart(screensPart);
       WeaponUnlockController.instance = new WeaponUnlockController(
         args.gameData.weapons, args.gameData.war, Persistency.user(), Persistency.weaponUnlock(),
-        screensPart.weaponUnlockScreeen
+        screensPart.weaponUnlockScreen
       );
       
       ScreenOps.executePendingScreenChange();

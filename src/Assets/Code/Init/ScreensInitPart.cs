@@ -92,7 +92,7 @@ namespace Assets.Code.Init {
     protected bool useFirstSessionExperience { get { return args.useFirstSessionExperience; } }
     TryMoreGamesLORVARELModule.Init moreGames { get; set; }
     public ScreensBinding.Init screens { get; private set; }
-    public LazyVal<Screen> weaponUnlockScreeen => screens.weaponUnlock;
+    public LazyVal<Screen> weaponUnlockScreen => screens.weaponUnlock;
     RateUs rateUs { get { return args.rateUs; } }
     RectTransform additionalButtonsPanel { get { return args.additionalButtonsPanel; } }
     DataForGameType gameData { get { return args.gameData; } }
