@@ -188,9 +188,9 @@ namespace Assets.Code.Init {
               ).map<StartScreen.Init.CreateMiniGameButton>(prefab => (small, large) => {
                 // The parent is picked by the same button-type test that picked the prefab, so a
                 // small prefab always goes into the small slot.
-                var prefabParent_ = type.showStartScreenSmallButton() ? small : large;
-                createMiniGamesBtn(prefab, prefabParent_, miniGames, a => a);
-                return prefabParent_;
+                var prefabParent = type.showStartScreenSmallButton() ? small : large;
+                createMiniGamesBtn(prefab, prefabParent, miniGames, a => a);
+                return prefabParent;
               });
             }),
             args.unlockedFeatures
