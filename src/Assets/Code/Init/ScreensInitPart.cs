@@ -615,12 +615,10 @@ namespace Assets.Code.Init {
       get {
         IUsableScreen screen;
         if (!useWorldSelectScreen) {
-          var s = screens.carSelect.get.value;
-          screen = s;
+          screen = screens.carSelect.get.value;
         }
         else {
-          var s = screens.worldSelect.get;
-          screen = s;
+          screen = screens.worldSelect.get;
         }
 
         return screen;
@@ -672,7 +670,7 @@ namespace Assets.Code.Init {
       if (loadState != LoadState.MENU) {
         if (Log.d.isInfo()) Log.d.info("Load level called in wrong state: " + loadState);
         return false;
-      };
+      }
       var sw = new Stopwatch();
       sw.Start();
 

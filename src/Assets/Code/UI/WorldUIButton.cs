@@ -72,7 +72,7 @@ public class WorldUIButton : MonoBehaviour, IMB_Start, IMB_OnEnable, IMB_LateUpd
         // before then.
         if (initialized && uiDownUpForwarder) {
             var viewportPoint = (Vector2) camera.WorldToViewportPoint(transform.position);
-            var rectTs = ((RectTransform) uiDownUpForwarder.transform);
+            var rectTs = (RectTransform) uiDownUpForwarder.transform;
             var rootSizeDelta = ((RectTransform) rectTs.parent).rect.size;
             // Viewport y runs 0 at the bottom to 1 at the top, so subtracting 1 gives a
             // non-positive offset from a top anchor; with a 1920x1080 parent, viewport (0.5, 0.25)
